@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Ixnelix.SyveTroBreakTime.Utility;
 using UnityEngine;
 
 public class Level2PageManager : GamePageManager

@@ -30,6 +30,7 @@ public class MapUIController : MonoBehaviour
 
     void Awake()
     {
+        btnSound.onValueChanged.AddListener(OnAudioChange);
         int unlockMapLevel = UnlockManager.instance.GetUnlockMapLevel();
 
         // Levels from the unlocked count up to index 5 are shown locked; lv and label must hold at

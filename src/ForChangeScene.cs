@@ -1,0 +1,4 @@
+public static class ForChangeScene {
+
+	public static string preSceneName;
+}

@@ -1,0 +1,6 @@
+public class Level6PageViewController : BaseView {
+
+	public void Init()
+	{
+	}
+}
