@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -21,20 +23,39 @@ public sealed class GameRun : IDisposable
 	public GameRun()
 	{
 		Host.Reset();
-		foreach (var asm in new[] { typeof(Host).Assembly, typeof(BasePopUp).Assembly, typeof(Scenes).Assembly })
-			ResetStatics(asm);
+		ResetStatics();
 		Host.DataPath = m_Data;
+		Host.StreamingAssetsPath = Path.GetFullPath(Path.Combine(Root(), "..", "StreamingAssets"));
 		Host.LogSink = Log.Add;
 		Scenes.Register();
 	}
 
-	static void ResetStatics(Assembly asm)
+	static string Root([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
+
+	static List<(FieldInfo field, object value, object[] items)> s_Initial;
+
+	/// <summary>Puts every static of the game and the stand-ins back to the value it had before the
+	/// first run; collections get their first entries back.</summary>
+	static void ResetStatics()
 	{
-		foreach (var t in asm.GetTypes().Where(t => !t.ContainsGenericParameters))
+		s_Initial ??= new[] { typeof(Host).Assembly, typeof(BasePopUp).Assembly, typeof(Scenes).Assembly }
+			.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			.Where(f => !f.IsLiteral)
+			.Select(f => (f, f.GetValue(null), f.GetValue(null) is ICollection c && !(c is Array) ? c.Cast<object>().ToArray() : null)).ToList();
+		foreach (var (field, value, items) in s_Initial)
 		{
-			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
+			if (items != null && value is IDictionary d)
+			{
+				d.Clear();
+				foreach (DictionaryEntry e in items) d[e.Key] = e.Value;
+			}
+			else if (items != null && value is IList l)
+			{
+				l.Clear();
+				foreach (var i in items) l.Add(i);
+			}
+			if (!field.IsInitOnly) field.SetValue(null, value);
 		}
 	}
 

@@ -35,10 +35,12 @@ namespace UnityEngine
 		internal static double s_Time;
 		internal static string s_ActiveScene = "", s_PendingScene;
 
+		/// <summary>The nearest StreamingAssets folder above the program or the current folder.</summary>
 		static string FindStreamingAssets()
 		{
-			for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-				if (Directory.Exists(Path.Combine(d.FullName, "StreamingAssets"))) return Path.Combine(d.FullName, "StreamingAssets");
+			foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+					if (Directory.Exists(Path.Combine(d.FullName, "StreamingAssets"))) return Path.Combine(d.FullName, "StreamingAssets");
 			return Path.GetFullPath("StreamingAssets");
 		}
 
