@@ -93,6 +93,35 @@ public static class Build
 		return c;
 	}
 
+	/// <summary>Ten choice icons in a list: each "itemN" holds a hidden "select" marker and a button
+	/// named prefix + N that calls choose(N), with a ToolIconButton; icons from `firstLocked` on are
+	/// Full_Decora, with a lock.</summary>
+	public static Button[] Icons(Transform content, string prefix, UnityAction<int> choose, int firstLocked, System.Func<int, Vector2> place)
+	{
+		var buttons = new Button[10];
+		for (int n = 1; n <= 10; n++)
+		{
+			var item = Ui(content, "item" + n, place(n).x, place(n).y);
+			Ui<Image>(item, "select").Hide();
+			var btn = buttons[n - 1] = Button(item, prefix + n, choose, n);
+			var icon = btn.Add<ToolIconButton>();
+			icon.lockIcon = Ui<Image>(btn.transform, "lock").Hide().gameObject;
+			if (n >= firstLocked) icon.iapShopType = IapPopUp.IapShopType.Full_Decora;
+		}
+		return buttons;
+	}
+
+	/// <summary>A CollisionTriggerTool on a drag tool, raising the handler while its drag target lies
+	/// on one of the colliders.</summary>
+	public static CollisionTriggerTool Trigger(Component tool, UnityAction<CollisionTriggerTool> handler, params Collider2D[] colliders)
+	{
+		var t = tool.Add<CollisionTriggerTool>();
+		t.drager = tool.GetComponent<UGUIDrag>();
+		t.colliders = colliders;
+		t.onTrigger.AddPersistentListener(handler);
+		return t;
+	}
+
 	/// <summary>A draggable tool: the drag moves the object itself, or the given child.</summary>
 	public static UGUIDrag Tool(Transform parent, string name, float x, float y, bool enabled = true)
 	{

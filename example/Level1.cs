@@ -105,15 +105,6 @@ public static partial class Scenes
 		return container;
 	}
 
-	static CollisionTriggerTool Trigger(Component tool, UnityEngine.Events.UnityAction<CollisionTriggerTool> handler, params Collider2D[] colliders)
-	{
-		var t = tool.Add<CollisionTriggerTool>();
-		t.drager = tool.GetComponent<UGUIDrag>();
-		t.colliders = colliders;
-		t.onTrigger.AddPersistentListener(handler);
-		return t;
-	}
-
 	static FoamTool FoamTool(Component tool, Transform container, UnityEngine.Events.UnityAction<FoamTool> handler, Collider2D area)
 	{
 		var t = tool.Add<FoamTool>();

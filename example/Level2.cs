@@ -101,7 +101,7 @@ public static partial class Scenes
 		var mask3 = Ui<Image>(view.bagNode, "facialmask3", 0, 60);
 		var mask3Drag = mask3.Add<UGUIDrag>();
 		mask3Drag.dragTarget = Ui<Image>(mask3.transform, "Image").transform;
-		Level2Trigger(mask3Drag, view.OnTool9Complete, faceArea);
+		Trigger(mask3Drag, view.OnTool9Complete, faceArea);
 		mask3.Hide();
 		view.bag1 = Ui<Image>(view.bagNode, "bagMask", 0, -10);
 		view.bag1.rectTransform.Size(300, 300);
@@ -133,23 +133,15 @@ public static partial class Scenes
 	{
 		var drag = Tool(parent, name, x, y, free);
 		if (!free) drag.transform.Find("Image").GetComponent<Image>().color = s_Level2Grey;
-		Level2Trigger(drag, call, cols);
+		Trigger(drag, call, cols);
 		return drag;
-	}
-
-	static void Level2Trigger(UGUIDrag drag, UnityAction<CollisionTriggerTool> call, params Collider2D[] cols)
-	{
-		var tool = drag.Add<CollisionTriggerTool>();
-		tool.drager = drag;
-		tool.colliders = cols;
-		tool.onTrigger.AddPersistentListener(call);
 	}
 
 	static GameObject HerbaPopup()
 	{
 		var popup = Popup<HerbaController>("Herba");
 		var area = Collider(popup.container, "herbaArea", 0, 50, 200, 200);
-		Level2Trigger(Tool(popup.container, "herba", -250, -150), popup.OnHoverHerba, area);
+		Trigger(Tool(popup.container, "herba", -250, -150), popup.OnHoverHerba, area);
 		popup.btnClose = Button(popup.container, "btnClose", popup.OnBtnClose, 250, 200);
 		popup.btnComplete = Button(popup.container, "btnComplete", popup.OnComplete, 0, -200).Hide();
 		return popup.gameObject;

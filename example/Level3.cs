@@ -48,16 +48,7 @@ public static partial class Scenes
 			view.yes[i] = Ui(Button(ui.secondBar, kinds[i], view.OnRefreshButton, i, -60 + 40 * i, 320).transform, "yes" + (i + 1)).Hide();
 		view.yes[4] = Ui(finger.transform, "yes5").Hide();
 		ui.content = Ui(ui.secondBar, "content");
-		view.makeupButton = new Button[10];
-		for (int i = 0; i < 10; i++)
-		{
-			var item = Ui(ui.content, "item" + (i + 1), i % 2 * 70 - 35, 220 - i / 2 * 100);
-			Ui<Image>(item, "select").Hide();
-			var btn = view.makeupButton[i] = Button(item, "btn" + (i + 1), view.ChangeShin, i + 1);
-			var icon = btn.Add<ToolIconButton>();
-			icon.lockIcon = Ui<Image>(btn.transform, "lock").Hide().gameObject;
-			if (i >= 7) icon.iapShopType = IapPopUp.IapShopType.Full_Decora;
-		}
+		view.makeupButton = Icons(ui.content, "btn", view.ChangeShin, 8, n => new Vector2((n - 1) % 2 * 70 - 35, 220 - (n - 1) / 2 * 100));
 
 		// Top buttons wait above the screen's top edge until ShowUI drops them in.
 		var top = Ui(canvas, "top", 0, 384);
@@ -80,10 +71,7 @@ public static partial class Scenes
 		UnityAction<CollisionTriggerTool> onHover, Level3PageUIController ui = null, int index = 0)
 	{
 		var drag = Tool(parent, name, x, y);
-		var tool = drag.Add<CollisionTriggerTool>();
-		tool.drager = drag;
-		tool.colliders = new[] { area };
-		tool.onTrigger.AddPersistentListener(onHover);
+		var tool = Trigger(drag, onHover, area);
 		if (ui == null) return tool;
 		On(drag, EventTriggerType.BeginDrag, ui.ToolProcessStart, index);
 		On(drag, EventTriggerType.EndDrag, ui.ToolProcessEnd);

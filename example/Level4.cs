@@ -48,15 +48,15 @@ public static partial class Scenes
 		Ui<Image>(ui.firstBar, "bg");
 		view.yes = new Transform[6];
 		var dress = Tool(ui.firstBar, "ToolDress", 0, 270);
-		Level4Tool(dress, view.OnHoverDress, dressZone);
+		Trigger(dress, view.OnHoverDress, dressZone);
 		view.yes[5] = Ui<Image>(dress.transform, "yes", 30, -30).Hide().transform;
 		int[] tick = { 0, 1, 2, 3, -1, 4 };
 		for (int i = 1; i <= 6; i++)
 		{
 			var tool = Tool(ui.firstBar, "Tool" + i, 0, 270 - 90 * i, false);
 			if (i > 1) tool.transform.Find("Image").GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f);
-			if (i < 6) Level4Tool(tool, view.OnHoverZone, bodyZone);
-			else Level4Tool(tool, view.OnHoverRing, handZone);
+			if (i < 6) Trigger(tool, view.OnHoverZone, bodyZone);
+			else Trigger(tool, view.OnHoverRing, handZone);
 			if (tick[i - 1] >= 0) view.yes[tick[i - 1]] = Ui<Image>(tool.transform, "yes", 30, -30).Hide().transform;
 		}
 
@@ -65,35 +65,13 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++) Button(ui.secondBar, tabs[i], view.OnRefreshButton, i, 110, 150 - 100 * i);
 		Button(ui.secondBar, "btnBack", ui.HideSecondBar, 110, -300);
 		ui.content = Ui(ui.secondBar, "content");
-		view.dressButton = new Button[10];
-		for (int i = 1; i <= 10; i++)
-		{
-			var item = Ui(ui.content, "item" + i, 0, 385 - 70 * i);
-			var icon = view.dressButton[i - 1] = Button(item, "icon" + i, view.ChangeShin, i);
-			var lockable = icon.Add<ToolIconButton>();
-			if (i > 8)
-			{
-				lockable.iapShopType = IapPopUp.IapShopType.Full_Decora;
-				lockable.lockIcon = Ui<Image>(icon.transform, "lock").gameObject;
-			}
-			Ui<Image>(item, "select").Hide();
-		}
+		view.dressButton = Icons(ui.content, "icon", view.ChangeShin, 9, n => new Vector2(0, 385 - 70 * n));
 
 		ui.btnMap = (RectTransform)Button(top, "btnMap", -450, 100).transform;
 		ui.btnMoregame = (RectTransform)Button(top, "btnMoregame", -350, 100).transform;
 		ui.btnPhoto = (RectTransform)Button(top, "btnPhoto", 350, 100).transform;
 		ui.btnNext = (RectTransform)Button(canvas, "btnNext", ui.OnClickNext, 420, -200).transform.Hide();
 		Particles(page, canvas);
-	}
-
-	/// <summary>A CollisionTriggerTool on the drag tool, raising the handler over the colliders.</summary>
-	static CollisionTriggerTool Level4Tool(UGUIDrag drag, UnityEngine.Events.UnityAction<CollisionTriggerTool> onTrigger, params Collider2D[] colliders)
-	{
-		var tool = drag.Add<CollisionTriggerTool>();
-		tool.drager = drag;
-		tool.colliders = colliders;
-		tool.onTrigger.AddPersistentListener(onTrigger);
-		return tool;
 	}
 
 	static GameObject Repair()
@@ -113,19 +91,19 @@ public static partial class Scenes
 			threads[i] = Collider(c, "thread" + (i + 1), -150 + 150 * i, -40, 60, 60);
 			Ui<Image>(threads[i].transform, "Arrow");
 		}
-		Level4Tool(Tool(c, "scissors", 0, -300), popup.OnHoverThrum, threads);
+		Trigger(Tool(c, "scissors", 0, -300), popup.OnHoverThrum, threads);
 		popup.line = Ui<Image>(c, "line", 700, 0).rectTransform;
 		popup.needle = Ui<Image>(c, "needle", 300, 150).rectTransform.Hide();
 		var eye = Collider(popup.needle, "eye", 0, 60, 40, 40);
 		var lineTool = Tool(popup.needle, "lineTool", -200, -100);
 		lineTool.dragTarget = lineTool.transform.Find("Image");
-		Level4Tool(lineTool, popup.OnHoverNeedle, eye);
+		Trigger(lineTool, popup.OnHoverNeedle, eye);
 		On(lineTool, EventTriggerType.BeginDrag, popup.HideHandTip);
 		popup.handTip = Ui<Image>(c, "handTip", 0, 100).rectTransform.Hide();
 		var tear = Collider(c, "tear", 0, -40, 200, 200);
 		var toolNeedle = Tool(c, "ToolNeedle", 350, -200);
 		popup.ToolNeedle = (RectTransform)toolNeedle.transform.Hide();
-		Level4Tool(toolNeedle, popup.OnHoverBreak, tear);
+		Trigger(toolNeedle, popup.OnHoverBreak, tear);
 		popup.btnClose = Button(c, "btnClose", popup.OnBtnClose, 450, 320);
 		popup.btnComplete = Button(c, "btnComplete", popup.OnComplete, 0, -300).Hide();
 		return popup.gameObject;
@@ -144,20 +122,13 @@ public static partial class Scenes
 		popup.skin[1].enabled = popup.skin[2].enabled = false;
 		var zone = Collider(c, "ringZone", 0, 0, 200, 200);
 		popup.firstBar = Ui(c, "ringBar", -400, 0);
-		Level4Tool(Tool(popup.firstBar, "ringTool", 0, 0), popup.OnHoverZone, zone);
+		Trigger(Tool(popup.firstBar, "ringTool", 0, 0), popup.OnHoverZone, zone);
 		popup.scrollview = Ui(c, "scrollview", -400, 0).Hide();
 		string[] tabs = { "tabRing", "tabGem", "tabChip" };
 		for (int i = 0; i < 3; i++) Button(popup.scrollview, tabs[i], popup.OnRefreshButton, i, 110, 150 - 100 * i);
 		Button(popup.scrollview, "btnPaintBack", popup.HidePaint, 110, -300);
 		popup.content = Ui(popup.scrollview, "content");
-		popup.paint = new Button[10];
-		for (int i = 1; i <= 10; i++)
-		{
-			var item = Ui(popup.content, "item" + i, 0, 385 - 70 * i);
-			popup.paint[i - 1] = Button(item, "paint" + i, popup.ChangePaint, i);
-			popup.paint[i - 1].Add<ToolIconButton>();
-			Ui<Image>(item, "select").Hide();
-		}
+		popup.paint = Icons(popup.content, "paint", popup.ChangePaint, 11, n => new Vector2(0, 385 - 70 * n));
 		popup.btnClose = Button(c, "btnClose", popup.OnBtnClose, 450, 320);
 		popup.btnComplete = Button(c, "btnComplete", popup.OnComplete, 0, -300).Hide();
 		return popup.gameObject;

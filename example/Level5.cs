@@ -45,10 +45,7 @@ public static partial class Scenes
 		{
 			var drag = Tool(ui.firstBar, "Tool" + (i + 1), 0, 200 - 100 * i, i == 0);
 			if (i > 0) drag.transform.Find("Image").GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f);
-			var tool = drag.Add<CollisionTriggerTool>();
-			tool.drager = drag;
-			tool.colliders = System.Array.ConvertAll(view.cakeCollider, c => c.GetComponent<Collider2D>());
-			tool.onTrigger.AddPersistentListener(view.OnHoverZone);
+			var tool = Trigger(drag, view.OnHoverZone, System.Array.ConvertAll(view.cakeCollider, c => c.GetComponent<Collider2D>()));
 			tool.onTrigger.AddPersistentListener(view.OnRefreshButton, i);
 			view.yes[i] = Ui<Image>(drag.transform, "yes", 40, -30).transform.Hide();
 		}
@@ -58,16 +55,7 @@ public static partial class Scenes
 		Button(ui.secondBar, "btnBack", ui.HideSecondBar, 0, 330);
 		var scroll = Ui<ScrollRect>(ui.secondBar, "Scroll View");
 		ui.content = Ui(scroll.transform, "content");
-		view.button = new Button[10];
-		for (int i = 0; i < 10; i++)
-		{
-			var item = Ui(ui.content, "item" + (i + 1), 0, 220 - 110 * i);
-			Ui<Image>(item, "select").Hide();
-			var btn = view.button[i] = Button(item, "btn" + (i + 1), view.ChangeShin, i + 1);
-			var icon = btn.Add<ToolIconButton>();
-			icon.lockIcon = Ui<Image>(btn.transform, "lock").Hide().gameObject;
-			if (i >= 7) icon.iapShopType = IapPopUp.IapShopType.Full_Decora;
-		}
+		view.button = Icons(ui.content, "btn", view.ChangeShin, 8, n => new Vector2(0, 330 - 110 * n));
 
 		// Top buttons wait above the screen's top edge until ShowUI drops them in.
 		var top = Ui(canvas, "top", 0, 384);
