@@ -16,8 +16,6 @@ namespace UnityEngine
 	{
 		public static Action<string> LogSink = Console.WriteLine;
 		public static void Log(string line) => LogSink?.Invoke(line);
-		/// <summary>Exceptions thrown by game code and caught by the loop, as Unity logs and goes on.</summary>
-		public static int Exceptions;
 		public static string DataPath = ".save";
 		public static string StreamingAssetsPath = FindStreamingAssets();
 		public static bool QuitRequested;
@@ -62,7 +60,7 @@ namespace UnityEngine
 		{
 			foreach (var go in s_Objects.ToArray()) if (go && go.transform.m_Parent == null) DestroyGO(go);
 			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_Prefabs.Clear();
-			s_Time = 0; Time.frameCount = 0; s_ActiveScene = ""; s_PendingScene = null; QuitRequested = false; Exceptions = 0;
+			s_Time = 0; Time.frameCount = 0; s_ActiveScene = ""; s_PendingScene = null; QuitRequested = false;
 			Input.Clear();
 		}
 
@@ -195,7 +193,6 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-				Exceptions++;
 				Log("exception: " + e.GetType().Name + ": " + e.Message + " (in " + where + ")\n" + e.StackTrace);
 			}
 		}

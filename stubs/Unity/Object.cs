@@ -100,7 +100,6 @@ namespace UnityEngine
 			foreach (var go in Host.ActiveObjects()) if (go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 	}
 
 	public class Component : Object

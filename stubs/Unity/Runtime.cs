@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public static class Input
 	{
@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static int height { get; set; } = 768;
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { LinuxPlayer, Android }
 
 	public static class Application
 	{
@@ -56,8 +56,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Host.Log("log: " + message);
-		public static void LogWarning(object message) => Host.Log("warning: " + message);
-		public static void LogError(object message) => Host.Log("error: " + message);
 	}
 
 	public static class PlayerPrefs
@@ -74,7 +72,7 @@ namespace UnityEngine
 				var p = line.Split('\t');
 				if (p.Length != 3) continue;
 				string v = p[2].Replace("\\t", "\t").Replace("\\n", "\n").Replace("\\\\", "\\");
-				s_Values[p[0]] = p[1] == "int" ? int.Parse(v) : p[1] == "float" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+				s_Values[p[0]] = p[1] == "int" ? int.Parse(v) : (object)v;
 			}
 		}
 
@@ -85,15 +83,13 @@ namespace UnityEngine
 				Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture).Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t")));
 		}
 
-		static string Kind(object v) => v is int ? "int" : v is float ? "float" : "string";
+		static string Kind(object v) => v is int ? "int" : "string";
 
 		/// <summary>What is saved, a "key = value" line each (the host's prefs command).</summary>
 		public static IEnumerable<string> Dump() => s_Values.OrderBy(kv => kv.Key).Select(kv => kv.Key + " = " + kv.Value);
 
 		public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 		public static void SetInt(string key, int value) => s_Values[key] = value;
-		public static float GetFloat(string key, float defaultValue = 0) => s_Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-		public static void SetFloat(string key, float value) => s_Values[key] = value;
 		public static string GetString(string key, string defaultValue = "") => s_Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetString(string key, string value) => s_Values[key] = value;
 		public static bool HasKey(string key) => s_Values.ContainsKey(key);
