@@ -128,7 +128,7 @@ public static partial class Scenes
 		var popup = Popup<PotionController>("Potion");
 		var bowl = Collider(popup.container, "bowl", 0, -50, 300, 200);
 		bowl.Add<Image>();
-		Trigger(Tool(popup.container, "spoon", 300, 0), popup.OnHoverBowl, bowl);
+		Trigger(Tool(popup.container, "spoon", 300, 0), popup.OnHoverHerba, bowl);
 		popup.btnComplete = Button(popup.container, "btnComplete", popup.OnComplete, 0, -250).Hide();
 		popup.btnClose = Button(popup.container, "btnClose", popup.OnBtnClose, 250, 180);
 		return popup.gameObject;

@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Rubbing popup used for the herbs of level 2 (frees Tool5) and the nails of level 3 (step 5).
+/// Rubbing popup used for the herbs of level 2 (frees Tool5) and the nails of level 3 (step 5);
+/// the potion of level 1 rewards its own way.
 /// </summary>
 public class HerbaController : BasePopUp {
 
@@ -38,8 +39,7 @@ public class HerbaController : BasePopUp {
 
 	IEnumerator Complete()
 	{
-		// A finished scene's static manager reads as null, so the live one tells the levels apart.
-		GamePageManager page = Level2PageManager.Instance != null ? (GamePageManager)Level2PageManager.Instance : Level3PageManager.Instance;
+		GamePageManager page = Page;
 		BlockLayer.Show("BlockLayer2");
 		yield return new WaitForSeconds(1f);
 		page.quanpingsmallParticle.transform.position = Vector3.up;
@@ -51,7 +51,13 @@ public class HerbaController : BasePopUp {
 		Close();
 	}
 
-	void OnReward()
+	// A finished scene's static manager reads as null, so the live one tells the levels apart.
+	protected virtual GamePageManager Page
+	{
+		get { return Level2PageManager.Instance != null ? (GamePageManager)Level2PageManager.Instance : Level3PageManager.Instance; }
+	}
+
+	protected virtual void OnReward()
 	{
 		if (Level2PageManager.Instance != null)
 		{
