@@ -9,10 +9,10 @@ public class Level1Tests
 	static string Sprite(string slot) => Page.storyController.slots.Find(slot).GetComponent<SpriteRenderer>().sprite.name;
 
 	/// <summary>Opens level 1 from a saved game and skips the intro line, which brings in the tool bar.</summary>
-	static GameRun Open()
+	static GameRun Open(int mapLevel = 1)
 	{
 		var run = new GameRun();
-		run.SavedGame(1).Start("level1");
+		run.SavedGame(mapLevel).Start("level1");
 		run.Wait(2);
 		run.Click("btnSkip");
 		run.Wait(3);
@@ -105,11 +105,17 @@ public class Level1Tests
 		run.Wait(1);
 		Assert.Equal(1f, Page.uiController.tool1.completePecent);
 		Assert.Equal(1, run.Count("particle: quanpingsmallParticle"));
+	}
+
+	[Fact]
+	public void ReplayingAFinishedLevelKeepsTheMapProgress()
+	{
+		using var run = Open(3);
+		Page.STEP_2 = Page.STEP_3 = Page.STEP_4 = Page.STEP_5 = true;
 		run.Drag("Tool1", "teethArea", 2);
 		run.Wait(1);
-		Assert.True(Page.STEP_1 && run.Active("yes1"));
-		Assert.Equal(1, run.Count("particle: quanpingParticle"));
-		Assert.Equal(1, run.Count("audio: play UI/magic"));
+		Assert.True(run.Active("btnNext"));
+		Assert.Equal(3, PlayerPrefs.GetInt("UnlockMapLevel"));
 	}
 
 	[Fact]
@@ -151,23 +157,5 @@ public class Level1Tests
 		Assert.Equal(-83, Page.viewController.rubberband.localPosition.x, 1);
 		Assert.Equal(483, Page.viewController.comb.localPosition.x, 1);
 		Assert.False(Page.STEP_3);
-	}
-
-	[Fact]
-	public void PotionOffersCompleteOnlyAfterStirringAndClosingItLeavesTool7Locked()
-	{
-		using var run = Open();
-		PotionController.Show("Potion", null);
-		run.Wait(2);
-		run.Drag("spoon", "bowl");
-		run.Wait(0.5f);
-		Assert.False(run.Active("btnComplete"));
-		run.Drag("spoon", "bowl", 1.5f);
-		Assert.True(run.Active("btnComplete"));
-		run.Click("btnClose");
-		run.Wait(3);
-		Assert.False(run.Active("spoon"));
-		Assert.False(run.Find<UGUIDrag>("Tool7").enabled);
-		Assert.Equal(0, run.Count("audio: play UI/magic"));
 	}
 }

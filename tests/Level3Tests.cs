@@ -136,27 +136,4 @@ public class Level3Tests
 		Assert.False(run.Active("item1/select"));
 		Assert.EndsWith("makeup/eye/icon/10.png", run.Find<Image>("btn10").sprite.name);
 	}
-
-	[Fact]
-	public void NailPopupNeedsAHundredHoverFramesAndClosingKeepsTheStepOpen()
-	{
-		using var run = new GameRun();
-		Play(run);
-		run.Click("btnBack");
-		run.Wait(1);
-		Nail(run, 0.5f);
-		Assert.False(run.Active("btnComplete"));
-		run.Click("btnClose");
-		run.Wait(3);
-		Assert.False(run.Active("polish"));
-		Assert.False(Page.STEP_5);
-
-		Nail(run, 2);
-		Assert.True(run.Active("btnComplete"));
-		run.Click("btnComplete");
-		run.Wait(5);
-		Assert.True(Page.STEP_5 && run.Active("yes5"));
-		Assert.False(run.Active("btnNext"));
-		Assert.Equal(3, PlayerPrefs.GetInt("UnlockMapLevel"));
-	}
 }

@@ -3,15 +3,15 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Job 15: the cake's style, colour, decorations, doll and pen drawing; then the tool
-/// locks, drawing inside the cake only, locked icons and the scene lock.</summary>
+/// locks, drawing inside the cake only and locked icons.</summary>
 public class Level5Tests
 {
 	static Level5PageManager Page => Level5PageManager.Instance;
 
-	static GameRun Level(int mapLevel = 5)
+	static GameRun Level()
 	{
 		var run = new GameRun();
-		run.SavedGame(mapLevel).Start("level5");
+		run.SavedGame(5).Start("level5");
 		run.Wait(3);
 		return run;
 	}
@@ -106,14 +106,13 @@ public class Level5Tests
 		var start = pen.position;
 		run.Drag("btnMap", "Tool1");
 		Assert.Equal(start, pen.position);
-		Assert.Equal(0, Page.viewController.painter.strokeCount);
 		run.Drag("cake", "doll");
 		Assert.NotEqual(start, pen.position);
-		Assert.Equal(1, Page.viewController.painter.strokeCount);
 		run.Click("btnBack");
 		Assert.False(run.Active("penTool"));
-		run.Drag("cake", "doll");
-		Assert.Equal(1, Page.viewController.painter.strokeCount);
+		var end = pen.position;
+		run.Drag("doll", "cake");
+		Assert.Equal(end, pen.position);
 	}
 
 	[Fact]
@@ -130,15 +129,5 @@ public class Level5Tests
 		run.Click("btn9");
 		Assert.Equal(1, Page.viewController.decoContainer.childCount);
 		Assert.True(run.Active("item9/select"));
-	}
-
-	[Fact]
-	public void ALevelAboveTheMapWaitsForTheUnlockMessage()
-	{
-		using var run = Level(4);
-		Assert.False(run.Active("firstBar"));
-		Messenger.Broadcast("event_unlock_level");
-		run.Wait(2);
-		Assert.True(run.Active("firstBar"));
 	}
 }

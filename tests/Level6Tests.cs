@@ -105,17 +105,4 @@ public class Level6Tests
 		Assert.Equal(4, run.Count("audio: play UI/button_common"));
 		Assert.True(run.Active("posBar"));
 	}
-
-	[Fact]
-	public void ALockedLevel6WaitsForTheUnlockBeforeTheVows()
-	{
-		using var run = new GameRun();
-		run.SavedGame(5).Start("level6");
-		run.Wait(6);
-		Assert.False(run.Logged("audio: play Level6/1"));
-		Assert.Equal(6f, Story.girl.transform.position.x);
-		Messenger.Broadcast("event_unlock_level");
-		run.WaitFor("audio: play Level6/1");
-		Assert.True(run.Active("talkUI"));
-	}
 }

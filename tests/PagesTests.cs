@@ -41,16 +41,15 @@ public class PagesTests
 	public void NamesAreRefusedWhenOneIsEmptyAndSavedWhenBothAreSet()
 	{
 		using var run = new GameRun();
-		run.Start("HomePage");
+		run.Saved("BoyName", "Tom").Start("HomePage");
 		run.Wait(6);
 		Assert.False(run.Active("btnChangeName"));
 		run.Click("btnPlay");
 		run.Wait(2);
 		Assert.False(run.Logged("scene: LoadingPage"));
-		Host.TypeText("boyName", "Tom");
 		run.Click("btnOK");
 		Assert.True(run.Logged("audio: play UI/Error"));
-		Assert.False(PlayerPrefs.HasKey("BoyName"));
+		Assert.False(PlayerPrefs.HasKey("GirlName"));
 		Assert.True(run.Active("ChangeName"));
 		Host.TypeText("girlName", "Ann");
 		run.Click("btnOK");
