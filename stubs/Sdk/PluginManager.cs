@@ -1,5 +1,5 @@
 // Stand-in for the phone SDK's PluginManager (native plugins, billing): the network check answers at once with this
-// machine's state, billing answers unpaid (only tests set IsAdRemovedByIAP), QuitGame quits.
+// machine's state, billing always answers unpaid (IsAdRemovedByIAP is get-only and false), QuitGame quits.
 using System;
 using System.Net.NetworkInformation;
 using UnityEngine;
@@ -8,7 +8,7 @@ public class PluginManager
 {
 	public static PluginManager Instance { get; } = new PluginManager();
 
-	public bool IsAdRemovedByIAP { get; set; }
+	public bool IsAdRemovedByIAP => false;
 
 	public void AddNetworkCheckCallBack(Action<string> callback)
 	{

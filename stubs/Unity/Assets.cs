@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear }
 	public enum SpriteMeshType { FullRect, Tight }
 
 	public class Texture : Object
@@ -94,20 +94,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider2D : Behaviour
+	public abstract class Collider2D : Behaviour
 	{
-		public Vector2 offset;
-		public virtual bool OverlapPoint(Vector2 point) => false;
+		public abstract bool OverlapPoint(Vector2 point);
 	}
 
-	/// <summary>A box of `size` around the transform's position plus offset, both scaled by the
-	/// transform's lossyScale.</summary>
+	/// <summary>A box of `size`, scaled by the transform's lossyScale, around the transform's
+	/// position.</summary>
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
 		public override bool OverlapPoint(Vector2 point)
 		{
-			Vector3 s = transform.lossyScale, c = transform.position + Vector3.Scale(s, offset);
+			Vector3 s = transform.lossyScale, c = transform.position;
 			return Math.Abs(point.x - c.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(point.y - c.y) <= Math.Abs(size.y * s.y) / 2;
 		}
 	}

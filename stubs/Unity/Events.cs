@@ -46,7 +46,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] List<UnityAction> m_Calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => m_Calls.Add(call);
-		public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
 		public void Invoke()
 		{
 			InvokePersistent(null);
@@ -59,7 +58,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
 		/// <summary>Wires a method of a scene object that takes the event's argument.</summary>
 		public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call, null, true);
 		public void Invoke(T0 arg0)

@@ -102,17 +102,6 @@ namespace UnityEngine
 				}
 		}
 
-		internal static void ReplaceTransform(GameObject go)
-		{
-			var old = go.m_Transform;
-			var rt = new RectTransform { m_LocalPosition = old.m_LocalPosition, m_LocalEuler = old.m_LocalEuler, m_LocalScale = old.m_LocalScale, m_Parent = old.m_Parent, m_Children = old.m_Children };
-			if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
-			foreach (var c in old.m_Children) c.m_Parent = rt;
-			go.m_Components.Remove(old);
-			old.m_Destroyed = true;
-			Attach(go, rt, false);
-		}
-
 		static List<GameObject> Subtree(GameObject go)
 		{
 			var list = new List<GameObject>();
@@ -208,8 +197,6 @@ namespace UnityEngine
 		{
 			if (!obj) return;
 			if (obj is GameObject go) DestroyGO(go);
-			else if (obj is Transform tr) DestroyGO(tr.gameObject);
-			else if (obj is Component c) DestroyComponent(c);
 			else obj.m_Destroyed = true;
 		}
 
@@ -233,18 +220,6 @@ namespace UnityEngine
 				foreach (var c in g.m_Components) { c.m_Destroyed = true; if (c is MonoBehaviour mb) StopCoroutines(mb); }
 			}
 			go.transform.m_Parent?.m_Children.Remove(go.transform);
-		}
-
-		static void DestroyComponent(Component c)
-		{
-			if (c is MonoBehaviour mb && c.gameObject.m_Live)
-			{
-				if (mb.m_Awoken && mb.m_Enabled && c.gameObject.activeInHierarchy) Call(mb, "OnDisable");
-				if (mb.m_Awoken) Call(mb, "OnDestroy");
-				StopCoroutines(mb);
-			}
-			c.m_Destroyed = true;
-			c.gameObject.m_Components.Remove(c);
 		}
 
 		// ---- scenes and prefabs
@@ -277,7 +252,7 @@ namespace UnityEngine
 
 		/// <summary>Deep-copies an object with its children and components; references inside the
 		/// copied tree point at the copies, as Unity's Instantiate does.</summary>
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			var src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -287,18 +262,14 @@ namespace UnityEngine
 			finally { s_Asset--; }
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
-			if (parent != null) root.transform.SetParent(parent, false);
-			if (parent == null || parent.gameObject.m_Live)
+			var all = Subtree(root);
+			foreach (var g in all)
 			{
-				var all = Subtree(root);
-				foreach (var g in all)
-				{
-					g.m_Live = true;
-					s_Objects.Add(g);
-					s_Behaviours.AddRange(g.m_Components.OfType<MonoBehaviour>());
-				}
-				if (!s_Deferred) ActivateAll(all);
+				g.m_Live = true;
+				s_Objects.Add(g);
+				s_Behaviours.AddRange(g.m_Components.OfType<MonoBehaviour>());
 			}
+			if (!s_Deferred) ActivateAll(all);
 			return (Object)map[original];
 		}
 
@@ -478,8 +449,6 @@ namespace UnityEngine
 			{
 				case Coroutine.Seconds: return s_Time >= c.m_Until - 1e-4;
 				case Coroutine.Custom: return !((CustomYieldInstruction)c.m_Wait).keepWaiting;
-				case Coroutine.Other: return ((Coroutine)c.m_Wait).m_Done;
-				case Coroutine.Async: return ((AsyncOperation)c.m_Wait).isDone;
 				default: return true;
 			}
 		}
@@ -507,8 +476,6 @@ namespace UnityEngine
 					case WaitForSeconds w: c.m_Kind = Coroutine.Seconds; c.m_Until = s_Time + w.m_Seconds; return;
 					case WaitForEndOfFrame _: c.m_Kind = Coroutine.EndOfFrame; c.m_Frame += s_InEndOfFrame ? 1 : 0; return;
 					case CustomYieldInstruction _: c.m_Kind = Coroutine.Custom; return;
-					case Coroutine _: c.m_Kind = Coroutine.Other; return;
-					case AsyncOperation _: c.m_Kind = Coroutine.Async; return;
 					case IEnumerator e: c.m_Stack.Push(e); continue;
 					default: c.m_Kind = Coroutine.NextFrame; return;
 				}
@@ -522,7 +489,7 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal const int NextFrame = 0, Seconds = 1, EndOfFrame = 2, Custom = 3, Other = 4, Async = 5;
+		internal const int NextFrame = 0, Seconds = 1, EndOfFrame = 2, Custom = 3;
 		internal MonoBehaviour m_Owner;
 		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done;
@@ -539,11 +506,8 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
 	}
 }

@@ -30,8 +30,7 @@ namespace UnityEngine
 			var go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go) go.transform.root.gameObject.m_DontDestroy = true;
 		}
-		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.Clone(original, parent);
+		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original);
 	}
 
 	public sealed class GameObject : Object
@@ -41,30 +40,21 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_ActiveSelf = true, m_Live, m_DontDestroy;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
 			bool rect = Array.Exists(components, t => typeof(RectTransform).IsAssignableFrom(t));
 			Host.Attach(this, rect ? new RectTransform() : new Transform(), false);
 			Host.Created(this);
-			foreach (var t in components)
-				if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
 		public Transform transform => m_Transform;
-		public GameObject gameObject => this;
 		public bool activeSelf => m_ActiveSelf;
 		public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) => Host.SetActive(this, value);
 
 		public Component AddComponent(Type type)
 		{
-			if (typeof(Transform).IsAssignableFrom(type))
-			{
-				if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) Host.ReplaceTransform(this);
-				return m_Transform;
-			}
 			var c = (Component)Activator.CreateInstance(type, true);
 			Host.Attach(this, c, true);
 			return c;
@@ -76,7 +66,6 @@ namespace UnityEngine
 			foreach (var c in m_Components) if (c is T t && !c.m_Destroyed) return t;
 			return default;
 		}
-		public Component GetComponent(Type type) => m_Components.Find(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			var all = GetComponentsInChildren<T>(includeInactive);
@@ -108,9 +97,7 @@ namespace UnityEngine
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject.m_Transform;
 		public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
-		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 	}

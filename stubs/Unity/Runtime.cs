@@ -11,7 +11,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public const float deltaTime = 1f / 60f;
-		public static float time => (float)Host.s_Time;
 		public static int frameCount { get; internal set; }
 	}
 
@@ -33,8 +32,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1024;
-		public static int height { get; set; } = 768;
+		public static int width { get; } = 1024;
+		public static int height { get; } = 768;
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android }

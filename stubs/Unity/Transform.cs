@@ -2,12 +2,11 @@
 // parent scale x local position; rotation is kept but does not move children;
 // anchoredPosition is the local x/y.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform m_Parent;
 		[NonSerialized] internal List<Transform> m_Children = new List<Transform>();
@@ -17,7 +16,6 @@ namespace UnityEngine
 		public Transform root => m_Parent == null ? this : m_Parent.root;
 		public int childCount => m_Children.Count;
 		public Transform GetChild(int index) => m_Children[index];
-		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
 		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
 		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }

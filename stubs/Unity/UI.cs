@@ -38,8 +38,7 @@ namespace UnityEngine.UI
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
-		public Image image => targetGraphic as Image ?? GetComponent<Image>();
+		public Image image => GetComponent<Image>();
 	}
 
 	public class Button : Selectable, IPointerClickHandler
