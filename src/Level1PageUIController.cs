@@ -170,6 +170,7 @@ public class Level1PageUIController : MonoBehaviour {
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing");
 
 		secondBar.DOAnchorPosX (-150, 0.4f).SetEase (Ease.InBack).OnComplete(delegate {
+			firstBar.gameObject.SetActive (true);
 			firstBar.DOAnchorPosX (85, 0.4f).SetEase (Ease.InBack);
 			if (Level1PageManager.Instance.viewController.facedirty) {
 				Level1PageManager.Instance.viewController.facedirty.gameObject.SetActive (true);

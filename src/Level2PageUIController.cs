@@ -123,6 +123,9 @@ public class Level2PageUIController : MonoBehaviour
 	public void ShowFirstBar()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
+		// Kills a pending hide, whose completion would deactivate the bar again.
+		firstBar.DOKill();
+		firstBar.gameObject.SetActive(true);
 		firstBar.DOAnchorPosX(85f, 0.4f).SetEase(Ease.InBack);
 	}
 
@@ -155,6 +158,7 @@ public class Level2PageUIController : MonoBehaviour
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
 		secondBar.DOAnchorPosX(-150f, 0.4f).SetEase(Ease.InBack).OnComplete(()=>{
+			firstBar.gameObject.SetActive(true);
 			firstBar.DOAnchorPosX(85f, 0.4f).SetEase(Ease.InBack);
 		});
 	}

@@ -127,6 +127,7 @@ public class Level3PageUIController : MonoBehaviour {
 		AudioManager.Instance.PlaySoundEffect ("UI/RopeSwing");
 		secondBar.DOAnchorPosX (-150, 0.4f).SetEase (Ease.InBack).OnComplete (delegate {
 			// Brings the first bar back only after the second has left, so they never overlap.
+			firstBar.gameObject.SetActive(true);
 			firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
 			Level3PageManager.Instance.storyController.girl.Play("breath");
 		});

@@ -117,6 +117,9 @@ public class Level4PageUIController : MonoBehaviour
 	public void ShowFirstBar()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0f);
+		// Kills a pending hide, whose completion would deactivate the bar again.
+		firstBar.DOKill();
+		firstBar.gameObject.SetActive(true);
 		firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
 	}
 	public void HideFirstBar()
@@ -149,6 +152,7 @@ public class Level4PageUIController : MonoBehaviour
 		AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1f, 0f);
 		secondBar.DOAnchorPosX(-150, 0.4f).SetEase(Ease.InBack).OnComplete(() =>
 		{
+			firstBar.gameObject.SetActive(true);
 			firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
 		});
 	}

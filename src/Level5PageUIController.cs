@@ -148,6 +148,7 @@ public class Level5PageUIController : MonoBehaviour  {
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
 
         secondBar.DOAnchorPosX(-150f, 0.4f).SetEase(Ease.InBack).OnComplete(() => {
+            firstBar.gameObject.SetActive(true);
             firstBar.DOAnchorPosX(85f, 0.4f).SetEase(Ease.InBack);
             // Scrolling is turned back on, since ShowSecondBar turns it off for type 0.
             secondBar.Find("Scroll View").GetComponent<ScrollRect>().enabled = true;

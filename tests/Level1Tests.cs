@@ -119,6 +119,18 @@ public class Level1Tests
 	}
 
 	[Fact]
+	public void BackFromTheSecondBarBringsTheHiddenFirstBarBack()
+	{
+		using var run = Open();
+		Page.uiController.ShowSecondUI();
+		run.Wait(1);
+		Assert.False(run.Active("firstBar"));
+		Page.uiController.HideSecondBar();
+		run.Wait(1);
+		Assert.True(run.Active("firstBar"));
+	}
+
+	[Fact]
 	public void EachSqueezeDestroysItsPimpleColliderAndTheFourthSwapsTool4ForTool6()
 	{
 		using var run = Open();

@@ -171,6 +171,22 @@ public class Level2Tests
 	}
 
 	[Fact]
+	public void TheFirstBarShowsAgainAfterAHideEndedOrStillRunning()
+	{
+		using var run = Level2();
+		var ui = Level2PageManager.Instance.uiController;
+		ui.HideFirstBar();
+		run.Wait(1);
+		ui.ShowFirstBar();
+		run.Wait(1);
+		Assert.True(run.Active("firstBar"));
+		ui.HideFirstBar();
+		ui.ShowFirstBar();
+		run.Wait(1);
+		Assert.True(run.Active("firstBar"));
+	}
+
+	[Fact]
 	public void LockedLevelWaitsForTheUnlockMessageBeforeItsStory()
 	{
 		using var run = new GameRun();
