@@ -174,9 +174,8 @@ public class BasePopUp : MonoBehaviour {
                         {
                             loadedSprite[asset.path + "/" + allSprites[i].name] = allSprites[i];
                         }
-                        // Needs at least one sprite at the path; an empty sheet throws here and
-                        // the count is never reached.
-                        loadedTexture2D[asset.path] = allSprites[0].texture;
+                        // An empty sheet keeps no texture and still counts, so the popup opens.
+                        if (allSprites.Length > 0) loadedTexture2D[asset.path] = allSprites[0].texture;
                     }
                     break;
             }
@@ -409,8 +408,7 @@ public class BasePopUp : MonoBehaviour {
                 Texture2D tex2d = www.textureNonReadable;
 
                 tex2d.wrapMode = TextureWrapMode.Clamp;
-                // sr is used without a null check here.
-                sr.texture = tex2d;
+                if (sr != null) sr.texture = tex2d;
                 tex2d.name = url;
 
                 if (callBack != null)

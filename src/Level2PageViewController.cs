@@ -521,6 +521,13 @@ public class Level2PageViewController : BaseView
 		// textureNonReadable.
 		if (www.isDone)
 		{
+			// The previous runtime mask's texture and both its sprites are freed first.
+			if (bag1.sprite != null && !bag1.sprite.packed)
+			{
+				DestroyImmediate(bag1.sprite.texture, false);
+				DestroyImmediate(bag1.sprite, false);
+				DestroyImmediate(bag2.sprite, false);
+			}
 			Texture2D _tempTexture = www.textureNonReadable; ;
 			// Both packet images share one texture, pivoted at the centre.
 			bag1.sprite = Sprite.Create(_tempTexture, new Rect(0, 0, _tempTexture.width, _tempTexture.height), Vector2.one * 0.5f);

@@ -97,7 +97,7 @@ public class StoryPageManager : GamePageManager
     private void HideSkipAndText()
     {
         // DOKill stops the endless pulse loop before hiding the button.
-        btnSkip.DOKill();
+        btnSkip.transform.DOKill();
 
         btnSkip.transform.localScale = Vector3.zero;
         btnSkip.gameObject.SetActive(false);
