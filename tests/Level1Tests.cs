@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Level 1, the spa (job 10): the tools from the toothbrush to the ointment wipe, the
+/// <summary>Level 1, the spa: the tools from the toothbrush to the ointment wipe, the
 /// Potion popup, and the rules they rest on.</summary>
 public class Level1Tests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 11, 12 and 18: level 2 (hospital) with its Herba and Unction popups, and the
+/// <summary>Level 2 (hospital) with its Herba and Unction popups, and the
 /// scene lock.</summary>
 public class Level2Tests
 {

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level 3, make-up: the four categories and the Nail popup (job 13), the locked
-/// make-up icons (job 17), and the rules they rest on.</summary>
+/// <summary>Level 3, make-up: the four categories and the Nail popup, the locked
+/// make-up icons, and the rules they rest on.</summary>
 public class Level3Tests
 {
 	static Level3PageManager Page => Level3PageManager.Instance;

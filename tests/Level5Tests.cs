@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 15: the cake's style, colour, decorations, doll and pen drawing; then the tool
+/// <summary>Level 5: the cake's style, colour, decorations, doll and pen drawing; then the tool
 /// locks, drawing inside the cake only and locked icons.</summary>
 public class Level5Tests
 {

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Level 6, the vows: level 4's choices on both armatures, the four lines, the pose and
-/// the photo (job 16), and the rules they rest on.</summary>
+/// the photo, and the rules they rest on.</summary>
 public class Level6Tests
 {
 	static Level6PageStoryController Story => Level6PageManager.Instance.storyController;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 9: launch, home, names, rate us, privacy, quit, logo, story and map.</summary>
+/// <summary>Launch, home, names, rate us, privacy, quit, logo, story and map.</summary>
 public class PagesTests
 {
 	[Fact]
