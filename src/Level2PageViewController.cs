@@ -528,7 +528,7 @@ public class Level2PageViewController : BaseView
 				DestroyImmediate(bag1.sprite, false);
 				DestroyImmediate(bag2.sprite, false);
 			}
-			Texture2D _tempTexture = www.textureNonReadable; ;
+			Texture2D _tempTexture = www.textureNonReadable;
 			// Both packet images share one texture, pivoted at the centre.
 			bag1.sprite = Sprite.Create(_tempTexture, new Rect(0, 0, _tempTexture.width, _tempTexture.height), Vector2.one * 0.5f);
 			bag2.sprite = Sprite.Create(_tempTexture, new Rect(0, 0, _tempTexture.width, _tempTexture.height), Vector2.one * 0.5f);

@@ -5,9 +5,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Drives the makeup screen. The category index picks the same slot in m_Toolname (asset folder)

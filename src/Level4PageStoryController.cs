@@ -118,12 +118,12 @@ public class Level4PageStoryController : BaseView
             slots.Find("dresss_dress_zhezhao").gameObject.SetActive(true);
             slots.Find("dresss_dress").gameObject.SetActive(false);
 
-            ((RectTransform)Level4PageManager.Instance.uiController.firstBar).Find("Tool" + 1).GetComponent<UGUIDrag>().enabled = true;
+            Level4PageManager.Instance.uiController.firstBar.Find("Tool1").GetComponent<UGUIDrag>().enabled = true;
             // Tools 2 to 5 are made draggable and their icons reset to white. Tool 1 only gets
             // dragging enabled.
             for (int i = 2; i < 6; i++)
             {
-                var tf = ((RectTransform)Level4PageManager.Instance.uiController.firstBar).Find("Tool" + i);
+                var tf = Level4PageManager.Instance.uiController.firstBar.Find("Tool" + i);
                 tf.GetComponent<UGUIDrag>().enabled = true;
                 tf.Find("Image").GetComponent<Image>().color = Color.white;
             }

@@ -106,7 +106,7 @@ public class MapUIController : MonoBehaviour
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.isOn = flag;
         PlayerPrefs.SetInt("audio", flag ? 0 : 1);
         AudioListener.volume = flag ? 0 : 1;
         PlayerPrefs.Save();
