@@ -202,7 +202,7 @@ public class Level1PageViewController : BaseView
         {
             AudioManager.Instance.PlaySoundEffect("Tool/Squeezing2", 1, 0);
             finger1.DOMoveX(tool.currentCollider.transform.position.x + 1.15f, 0.5f);
-            finger2.DOMoveX(tool.currentCollider.transform.position.x + -1.15f, 0.5f).OnComplete(delegate() {
+            finger2.DOMoveX(tool.currentCollider.transform.position.x - 1.15f, 0.5f).OnComplete(delegate() {
                 Level1PageManager.Instance.togetherParticle.transform.position = tool.currentCollider.transform.position;
                 Level1PageManager.Instance.togetherParticle.Play();
                 Level1PageManager.Instance.storyController.OnPushPimple(currentIndex);
@@ -301,9 +301,9 @@ public class Level1PageViewController : BaseView
         }
         // Finishing the blood step enables Tool5 and clears its image tint to white to show it is
         // usable.
-        Transform Tool5 = drager.transform.parent.Find("Tool5");
-        Tool5.GetComponent<UGUIDrag>().enabled = true;
-        Tool5.Find("Image").GetComponent<Image>().color = Color.white;
+        Transform tool5 = drager.transform.parent.Find("Tool5");
+        tool5.GetComponent<UGUIDrag>().enabled = true;
+        tool5.Find("Image").GetComponent<Image>().color = Color.white;
 	}
 
     public void ChangeHairStyle(int index)

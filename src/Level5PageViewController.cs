@@ -62,7 +62,7 @@ public class Level5PageViewController : BaseView {
 	public void OnHoverZone (CollisionTriggerTool tool) {
 		tool.enabled = false;
 		tool.SetDragEnable(false);
-		StartCoroutine(OnHoverZoneBackBack(tool));
+		StartCoroutine(OnHoverZoneBack(tool));
 	}
 
 	private void ToolBack(UGUIDrag drager)
@@ -77,7 +77,7 @@ public class Level5PageViewController : BaseView {
 	/// ToolBack keeps exactly one subscription even if this runs twice, and ToolBack unsubscribes
 	/// itself once the tween ends.
 	/// </summary>
-	IEnumerator OnHoverZoneBackBack (CollisionTriggerTool tool) {
+	IEnumerator OnHoverZoneBack (CollisionTriggerTool tool) {
 		yield return new WaitForSeconds(0.1f);
 		BlockLayer.Show("BlockLayer2");
 		tool.drager.OnTweenOverAction-=ToolBack;
@@ -112,7 +112,7 @@ public class Level5PageViewController : BaseView {
 		// This builds the path from m_Toolname[m_TypeIndex], so it only loads a style mask while
 		// m_TypeIndex is 0.
 		string path = ResManager.streamingAssetPath + "cake/" + m_Toolname[m_TypeIndex] + "/" + m_StyleIndex + ".png";
-		StartCoroutine(initDrawCavans(path));
+		StartCoroutine(InitDrawCanvas(path));
 
 		// Requires m_StyleIndex to stay within 1..cakeCollider.Length. Colliders for styles chosen
 		// earlier are never turned off here.
@@ -225,7 +225,7 @@ public class Level5PageViewController : BaseView {
 	/// Uses the loaded image's size and pixels as the painter's mask so drawing follows the cake's
 	/// outline. The alpha is lowered one second after Init.
 	/// </summary>
-	IEnumerator initDrawCavans(string url, System.Action callBack = null)
+	IEnumerator InitDrawCanvas(string url, System.Action callBack = null)
 	{
 		WWW www = new WWW(url);
 		yield return www;

@@ -219,8 +219,8 @@ public class Level6PageStoryController : BaseView {
 				// The material texture property and the armature frame share one name, so the slot
 				// name must exist in both.
 				mat.SetTexture(meshName, t);
-				Armature armaute = girl.transform.GetComponent<Armature>();
-				armaute.ChangeSpriteFrame(meshName, t, mat);
+				Armature armature = girl.transform.GetComponent<Armature>();
+				armature.ChangeSpriteFrame(meshName, t, mat);
 			}
 
 			if (callBack != null)
@@ -236,8 +236,8 @@ public class Level6PageStoryController : BaseView {
 			{
 				Texture2D t = www.textureNonReadable;
 				mat.SetTexture(meshName, t);
-				Armature armaute = marry.transform.GetComponent<Armature>();
-				armaute.ChangeSpriteFrame(meshName, t, mat);
+				Armature armature = marry.transform.GetComponent<Armature>();
+				armature.ChangeSpriteFrame(meshName, t, mat);
 			}
 
 			if (callBack != null)

@@ -159,15 +159,15 @@ public class RingController : BasePopUp
         if (m_SelectIndex > 0)
             paint[m_SelectIndex - 1].transform.parent.Find("select").gameObject.SetActive(false);
 
-        int backStep = 0;
+        int idIndex = 0;
         foreach (ToolIconButton item in content.GetComponentsInChildren<ToolIconButton>())
         {
             if (item)
             {
                 // Ids go up in steps of two: with type 1, the buttons become "Level4_list5_btn2",
                 // "_btn4", and so on.
-                backStep += 2;
-                item.id = "Level4_list" + (m_TypeIndex + 4) + "_btn" + backStep;
+                idIndex += 2;
+                item.id = "Level4_list" + (m_TypeIndex + 4) + "_btn" + idIndex;
                 item.OnSetLock();
             }
         }
