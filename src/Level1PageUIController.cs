@@ -201,8 +201,6 @@ public class Level1PageUIController : MonoBehaviour {
 		//audio
 		AudioManager.Instance.PlaySoundEffect ("UI/MagicWand");
 
-		// levelfinishParticle is not declared in Level1PageManager, so it has to come from
-		// GamePageManager.
 		Level1PageManager.Instance.levelfinishParticle.Play ();
 		AudioManager.Instance.PlayMusic ("Level7/6", 1, false, false);
 		yield return new WaitForSeconds (2f);

@@ -178,8 +178,8 @@ public class Level6PageStoryController : BaseView {
 			man.AnimationName = "breath";
 			AudioManager.Instance.StopMusicByPath("Level6/4");
 			talkUI.gameObject.SetActive(false);
-			// The pose bar presumably calls ShowAnim again to reach the final pose; this is the
-			// step that ends the talking.
+			// A pose picked on the pose bar calls ShowAnim again for the final pose; this step ends
+			// the talking.
 			Level6PageManager.Instance.uiController.StartCoroutine(Level6PageManager.Instance.uiController.ShowPosBar());
 		} else {
 			marry.transform.localScale = Vector3.one;
